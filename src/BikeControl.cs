@@ -51,7 +51,7 @@ public class BikeControl : CarControl {
 		rotationAngleY = 3f;
 		rotationSteeringY = 10f;
 
-		if (controlType == GameData.ControlType.TILT) {
+		if (controlType == CarControl.ControlType.Tilt) {
 			// Tilt input is a fraction of one g, so the side speed is doubled to give a lateral
 			// reach similar to the buttons.
 			xSpeed *= 2;
@@ -72,7 +72,7 @@ public class BikeControl : CarControl {
 	}
 
 	protected override void Init(){
-		if(controlType == GameData.ControlType.TILT){
+		if(controlType == CarControl.ControlType.Tilt){
 			UIManager.instance.SetControlTypeToTilt ();
 			upButton = GameObject.Find ("ButtonUp").GetComponent<ControlButton>();
 			downButton = GameObject.Find ("ButtonDown").GetComponent<ControlButton>();
@@ -201,7 +201,7 @@ public class BikeControl : CarControl {
 	}
 
 	protected override void CheckUIButtonsAndTilt(){
-		if (controlType == GameData.ControlType.TILT) {
+		if (controlType == CarControl.ControlType.Tilt) {
 			
 			acceleration = Input.acceleration;
 			// Clamped to unit length so a hard shake cannot push side speed past xSpeed.

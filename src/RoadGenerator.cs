@@ -117,7 +117,7 @@ public class RoadGenerator : MonoBehaviour
 	void Update ()
 	{
 		//Game play
-		if (GameController.instance.gameState == GameController.GameState.Gameplay) {
+		if (GameController.instance.gameState == GameController.GameState.Playing) {
 			//This block is used to 'cycle' through all the roads repeatedly
 			//Set a offset where we get get the next lane as the player reaches half way on the current lane
 			//Calculated using current block Z in list + half size of block

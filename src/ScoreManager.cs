@@ -41,7 +41,7 @@ public class ScoreManager : MonoBehaviour
 
 	void Update ()
 	{
-		if (GameController.instance.gameState == GameController.GameState.Gameplay) {
+		if (GameController.instance.gameState == GameController.GameState.Playing) {
 			frames++;
 			// Scoring runs every tenth frame; deltaTime times 10 approximates the elapsed time
 			// over those frames.

@@ -204,7 +204,7 @@ public class Settings : MonoBehaviour {
 	public void SetControlType(){
 		SoundManager.instance.PlayClipButton ();
 
-		if (controlType == CarControl.ControlType.Buttons) {
+		if (controlType == CarControl.ControlType.Tilt) {
 			controlType = CarControl.ControlType.Touch;
 		} else if (controlType == CarControl.ControlType.Touch) {
 			controlType = CarControl.ControlType.Tilt;
