@@ -221,6 +221,14 @@ public class CarControl : MonoBehaviour {
 		// While inside a barrier trigger, the car brakes every frame and acceleration is blocked.
 		if (col.tag == "CrashBarrier")
 			crashBarrierCollision = true;
+		// A turbo pickup boosts the speed until the timer in Update runs out.
+		else if (col.tag == "Turbo")
+		{
+			turboEffect = true;
+			turboTimer = turboTimeLimit;
+			AddTurboSpeedBoost();
+			PlayerSoundManager.instance.PlayClipTurbo();
+		}
 	}
 	
 	void OnTriggerExit(Collider col)
