@@ -99,14 +99,20 @@ public static class Program
 		else button.GetComponent<IPointerUpHandler>().OnPointerUp(new PointerEventData());
 	}
 
-	/// <summary>A UI button: the public method the scene wires to it.</summary>
+	/// <summary>
+	/// A UI button: the public method the scene wires to it, on the script of that type, or on the
+	/// object of that name when several scripts of a type are on screen.
+	/// </summary>
 	public static void Click(string target, string argument)
 	{
 		string[] parts = target.Split('.');
-		Type type = typeof(GameController).Assembly.GetTypes().First(t => t.Name == parts[0]);
-		MonoBehaviour behaviour = Engine.FindBehaviour(type);
+		GameObject named = GameObject.Find(parts[0]);
+		Type type = typeof(GameController).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
+		MonoBehaviour behaviour = named == null ? null
+			: named.GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethod(parts[1]) != null);
+		if (behaviour == null && type != null) behaviour = Engine.FindBehaviour(type);
 		if (behaviour == null) throw new ArgumentException("no " + parts[0] + " in this scene");
-		MethodInfo method = type.GetMethod(parts[1], BindingFlags.Public | BindingFlags.Instance);
+		MethodInfo method = behaviour.GetType().GetMethod(parts[1], BindingFlags.Public | BindingFlags.Instance);
 		object[] args = method.GetParameters().Select(p => Convert.ChangeType(argument, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 		method.Invoke(behaviour, args);
 	}

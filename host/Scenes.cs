@@ -97,8 +97,8 @@ public static class Scenes
 			{
 				Box(Obj("BarrierLeft", road.transform, "CrashBarrier"), new Vector3(-7.6f, 0.5f, 0f), new Vector3(1f, 1f, 100f), true);
 				Box(Obj("BarrierRight", road.transform, "CrashBarrier"), new Vector3(7.6f, 0.5f, 0f), new Vector3(1f, 1f, 100f), true);
-				// One road has a turbo pad in the middle, where the ride starts
-				if (i == 0)
+				// One road has a turbo pad in the middle
+				if (i == roads.Length - 1)
 					Box(Obj("TurboPad", road.transform, "Turbo"), new Vector3(0f, 0.5f, 0f), new Vector3(1.5f, 1f, 2f), true);
 			}
 			roads[i] = Engine.MakePrefab(road);

@@ -160,6 +160,14 @@ namespace UnityEngine
 			return default(T);
 		}
 
+		public T[] GetComponents<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (Component component in components)
+				if (component is T match) found.Add(match);
+			return found.ToArray();
+		}
+
 		public T GetComponentInChildren<T>()
 		{
 			T found = GetComponent<T>();
