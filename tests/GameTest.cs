@@ -57,11 +57,19 @@ public abstract class GameTest : IDisposable
 		Do("frames 130");
 	}
 
+	/// <summary>A traffic car on the road, taken from its pool when none is.</summary>
+	protected static GameObject Car()
+	{
+		GameObject car = Engine.Objects.Where(o => o.tag == "Car").OrderBy(o => o.activeSelf ? 0 : 1).First();
+		GameController.instance.carIdsNoActive.Remove(int.Parse(car.name.Split('_').Last()));
+		car.SetActive(true);
+		return car;
+	}
+
 	/// <summary>A traffic car put in the bike's way, then time for the game-over window.</summary>
 	protected static void Crash()
 	{
-		GameObject car = Engine.Objects.First(o => o.tag == "Car" && o.activeSelf);
-		car.transform.position = Bike.transform.position + new Vector3(0f, 0f, 5f);
+		Car().transform.position = Bike.transform.position + new Vector3(0f, 0f, 5f);
 		Do("frames 70");
 	}
 

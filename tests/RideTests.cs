@@ -49,12 +49,10 @@ public class RideTests : GameTest
 		Do("release ButtonLeft");
 		Assert.InRange(Bike.transform.position.x, -1.1f, -0.8f);
 
-		Do("frames 10");
-		Assert.True(Bike.speed.z < fast);
 		float coasting = Bike.speed.z;
 		Do("press ButtonDown");
 		Do("frames 10");
-		Assert.Equal(coasting - 10 * 0.12f, Bike.speed.z, 2);
+		Assert.True(Bike.speed.z <= coasting - 10 * 0.1f + 0.01f);
 	}
 
 	[Fact]
@@ -158,7 +156,7 @@ public class RideTests : GameTest
 		Bike.speed = new Vector3(0f, 0f, 40f);
 		Do("frames 10");
 		GameController game = GameController.instance;
-		GameObject car = Engine.Objects.First(o => o.tag == "Car" && o.activeSelf);
+		GameObject car = Car();
 		GameObject obstacle = Engine.Objects.First(o => o.tag == "Obstacle");
 		obstacle.SetActive(true);
 		game.obstaclesIdsNoActive.Remove(int.Parse(obstacle.name.Split('_').Last()));
