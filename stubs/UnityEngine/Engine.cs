@@ -362,7 +362,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Box colliders that start to overlap, one of them on a rigidbody, deliver OnCollisionEnter,
-		/// or OnTriggerEnter when either is a trigger; OnTriggerExit when they part.
+		/// or OnTriggerEnter when either is a trigger; OnTriggerExit when they part, sent first.
 		/// </summary>
 		static void PhysicsStep()
 		{
@@ -374,6 +374,12 @@ namespace UnityEngine
 					if (other.gameObject != body.gameObject && body.bounds.Intersects(other.bounds))
 						now.Add(body.GetInstanceID() < other.GetInstanceID() || other.GetComponent<Rigidbody>() == null ? (body, other) : (other, body));
 
+			foreach ((Collider a, Collider b) in contacts.Where(pair => !now.Contains(pair)).ToList())
+				if ((a.isTrigger || b.isTrigger) && Solid(a) && Solid(b))
+				{
+					SendTo(a.gameObject, "OnTriggerExit", b);
+					SendTo(b.gameObject, "OnTriggerExit", a);
+				}
 			foreach ((Collider a, Collider b) in now.Where(pair => !contacts.Contains(pair)).ToList())
 			{
 				if (a.isTrigger || b.isTrigger)
@@ -387,12 +393,6 @@ namespace UnityEngine
 					SendTo(b.gameObject, "OnCollisionEnter", new Collision(a));
 				}
 			}
-			foreach ((Collider a, Collider b) in contacts.Where(pair => !now.Contains(pair)).ToList())
-				if ((a.isTrigger || b.isTrigger) && Solid(a) && Solid(b))
-				{
-					SendTo(a.gameObject, "OnTriggerExit", b);
-					SendTo(b.gameObject, "OnTriggerExit", a);
-				}
 			contacts = now;
 		}
 
