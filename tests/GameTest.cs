@@ -37,9 +37,11 @@ public abstract class GameTest : IDisposable
 		Scenes.Register();
 	}
 
+	/// <summary>No script threw along the way.</summary>
 	public void Dispose()
 	{
 		File.Delete(prefs);
+		Assert.Empty(Engine.exceptions);
 	}
 
 	/// <summary>One host command, as typed.</summary>

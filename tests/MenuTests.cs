@@ -301,6 +301,7 @@ public class MenuTests : GameTest
 		Do("load Title");
 		Do("load Locations");
 		Do("click MoreCashDialog.ButtonWatchVideo");
+		Do("frames 1");
 		Do("click LocationCountryside.GoToScene");
 		Do("frames 300");
 		Crash();
