@@ -298,7 +298,13 @@ namespace UnityEngine
 		{
 			if (go.destroyed) return;
 			if (go.activeInHierarchy && !go.prefab) ActivationChanged(go, false);
-			foreach (Transform child in go.transform.children.ToList()) Remove(child.gameObject);
+			Discard(go);
+		}
+
+		/// <summary>The object and its children go, with no further messages.</summary>
+		static void Discard(GameObject go)
+		{
+			foreach (Transform child in go.transform.children.ToList()) Discard(child.gameObject);
 			foreach (Component component in go.components.ToList())
 			{
 				if (component is MonoBehaviour behaviour) behaviours.Remove(behaviour);
