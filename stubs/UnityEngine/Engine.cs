@@ -19,6 +19,7 @@ namespace UnityEngine
 		static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 		static bool loading;
 		static int sceneToLoad = -1;
+		static bool notStartedScene;
 		internal static Scene activeScene;
 
 		/// <summary>Exceptions thrown by the scripts' messages, logged and kept as Unity does.</summary>
@@ -42,6 +43,7 @@ namespace UnityEngine
 			contacts.Clear();
 			exceptions.Clear();
 			sceneToLoad = -1;
+			notStartedScene = false;
 			Time.Reset();
 			Input.Reset();
 			Heyzap.HeyzapAds.Reset();
@@ -64,26 +66,22 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Called by the host after each command: pending destroys and scene load, as at a frame's
-		/// end. True when a scene was loaded.
+		/// end. True when a scene was loaded, here or at the last frame's end, and no frame has run since.
 		/// </summary>
 		public static bool Flush()
 		{
-			bool loaded = false;
 			do
 			{
 				foreach (GameObject go in objects.Where(o => o.pendingDestroy).ToList()) Remove(go);
-				if (sceneToLoad >= 0)
-				{
-					Load(sceneToLoad);
-					loaded = true;
-				}
+				if (sceneToLoad >= 0) Load(sceneToLoad);
 			} while (sceneToLoad >= 0 || objects.Any(o => o.pendingDestroy));
-			return loaded;
+			return notStartedScene;
 		}
 
 		static void Load(int index)
 		{
 			sceneToLoad = -1;
+			notStartedScene = true;
 			foreach (GameObject go in objects.Where(o => !o.persistent && o.transform.parent == null).ToList()) Remove(go);
 			activeScene = new Scene { name = scenes[index].Key, buildIndex = index };
 			int firstNew = behaviours.Count;
@@ -125,6 +123,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			notStartedScene = false;
 			Time.Advance();
 			List<Action> calls = nextFrameCalls.ToList();
 			nextFrameCalls.Clear();
