@@ -75,7 +75,12 @@ public static class Program
 				slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
 				slider.onValueChanged();
 				break;
-			case "load": SceneManager.LoadScene(argument); break;
+			case "load":
+				Scenes.Location location = Scenes.locations.FirstOrDefault(l => l.scene == argument);
+				if (location != null && location.price > 0 && !GameData.GetLocationUnloked(argument))
+					Console.WriteLine("  ? " + argument + " is locked: unlock it on the Locations screen");
+				else SceneManager.LoadScene(argument);
+				break;
 			case "offline": Application.internetReachability = NetworkReachability.NotReachable; break;
 			case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; break;
 			case "show": return true;

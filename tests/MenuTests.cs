@@ -200,6 +200,8 @@ public class MenuTests : GameTest
 		Assert.Equal("25,000", Text("TextCashNeeded"));
 		Do("click LocationSnow.GoToScene");
 		Assert.Equal("Locations", SceneManager.GetActiveScene().name);
+		Do("load Snow");
+		Assert.Equal("Locations", SceneManager.GetActiveScene().name);
 
 		Do("click LocationDesert.UnlockScene");
 		Assert.Equal(5000, GameData.GetCash());

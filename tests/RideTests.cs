@@ -13,7 +13,10 @@ public class RideTests : GameTest
 	{
 		Do("load Title");
 		GameData.SetCharacterSelected("CrossBike");
-		Do("load Desert");
+		GameData.SetCash(20000);
+		Do("load Locations");
+		Do("click LocationDesert.UnlockScene");
+		Do("click LocationDesert.GoToScene");
 
 		Assert.Equal("CrossBike(Clone)", Bike.name);
 		Assert.Equal(GameController.GameState.Paused, GameController.instance.gameState);
