@@ -103,6 +103,7 @@ public class UIManager : MonoBehaviour
         // The game state is paused before the panels swap, so nothing reacts to input while the
         // pause menu opens.
         GameController.instance.SetPaused(true);
+        btnPause.enabled = false;
         objPause.SetActive(true);
         objDataPanel.SetActive(false);
     }
@@ -248,7 +249,7 @@ public class UIManager : MonoBehaviour
     {
         // The popup lasts about 0.4 s, then its text and position reset.
         float timer                             = 0.4f;
-        textCloseCallCombo.color                = new Color(textCloseCallCombo.color.r, textCloseCallCombo.color.g, textCloseCallCombo.color.b, 255f);
+        textCloseCallPoints.color               = new Color(textCloseCallPoints.color.r, textCloseCallPoints.color.g, textCloseCallPoints.color.b, 1f);
         transformCloseCallPoints.localPosition  = new Vector3(0f, 0f, 0f);
         textCloseCallPoints.text                = "+" + points;
 
@@ -257,12 +258,12 @@ public class UIManager : MonoBehaviour
             timer -= Time.deltaTime;
             // Rises 1 unit per frame, so the total travel depends on frame rate.
             transformCloseCallPoints.localPosition  = new Vector3(0f, transformCloseCallPoints.localPosition.y + 1f, 0f);
-            textCloseCallCombo.color                = new Color(textCloseCallCombo.color.r, textCloseCallCombo.color.g, textCloseCallCombo.color.b, textCloseCallCombo.color.a - 30);
+            textCloseCallPoints.color               = new Color(textCloseCallPoints.color.r, textCloseCallPoints.color.g, textCloseCallPoints.color.b, textCloseCallPoints.color.a - 30f / 255f);
             yield return 0;
         }
 
         textCloseCallPoints.text    = string.Empty;
-        textCloseCallCombo.color    = new Color(textCloseCallCombo.color.r, textCloseCallCombo.color.g, textCloseCallCombo.color.b, 255f);
+        textCloseCallPoints.color   = new Color(textCloseCallPoints.color.r, textCloseCallPoints.color.g, textCloseCallPoints.color.b, 1f);
         transformCloseCallPoints.localPosition = new Vector3(0f, 0f, 0f);
     }
 
