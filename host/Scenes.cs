@@ -120,6 +120,7 @@ public static class Scenes
 		sound.clipEngineSlow = new AudioClip("EngineSlow");
 		sound.clipEngineMedium = new AudioClip("EngineMedium");
 		sound.clipEngingeFast = new AudioClip("EngineFast");
+		sound.clipTurbo = new AudioClip("Turbo");
 		sound.lowSoundPitch = 0.9f;
 		sound.highSoundPitch = 1.2f;
 		BikeControl control = bike.AddComponent<BikeControl>();

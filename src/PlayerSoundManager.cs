@@ -12,7 +12,7 @@ public class PlayerSoundManager : MonoBehaviour {
 	public AudioClip clipEngineSlow;
 	public AudioClip clipEngineMedium;
 	public AudioClip clipEngingeFast;
-	private AudioClip clipTurbo;
+	public AudioClip clipTurbo;
 
 	// sound pitch values
 	public float lowSoundPitch = 1f;
@@ -27,9 +27,6 @@ public class PlayerSoundManager : MonoBehaviour {
 
 		audioSource = gameObject.GetComponent<AudioSource>();
 		audioSource.clip = clipEngineMedium;
-		// clipTurbo holds whatever clip the source had right after the assignment above, which is
-		// clipEngineMedium.
-		clipTurbo = audioSource.clip;
 	}
 
 	void Start()
