@@ -104,6 +104,6 @@ public class PlayerSoundManager : MonoBehaviour {
 		if (false == soundEnabled) return;
 
 		if (clip != null)
-		   AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position);
+		   AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position, audioSource.volume);
 	}
 }

@@ -54,6 +54,6 @@ public class SoundManager : MonoBehaviour
 	{
 		// Clips play at the main camera position, so a scene with no main camera cannot play them.
 		if (soundEnabled && clip != null)
-			AudioSource.PlayClipAtPoint (clip, Camera.main.transform.position);
+			AudioSource.PlayClipAtPoint (clip, Camera.main.transform.position, audioSource.volume);
 	}
 }

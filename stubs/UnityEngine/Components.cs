@@ -113,9 +113,9 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; }
 		public void Pause() { isPlaying = false; }
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
 		{
-			Debug.Log("sound " + clip.name);
+			Debug.Log("sound " + clip.name + ", volume " + volume.ToString("0.##"));
 		}
 	}
 
