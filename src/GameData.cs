@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Thin wrapper over PlayerPrefs. Each getter's second argument is the value returned when the key
@@ -162,31 +163,31 @@ public static class GameData {
 	{
 		// On the first call this saves today, so later reads return that same date.
 		if (string.IsNullOrEmpty(PlayerPrefs.GetString("FIRSTTIMEPLAYED"))) {
-			PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString());
+			PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture));
 		}
 		
-		// Dates are written with the culture-dependent ToString and read back with Parse. They
-		// only round-trip under matching culture settings.
-		DateTime date = DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString()));
+		// Dates are written and read back in the invariant culture, so they round-trip whatever
+		// the device's language or region.
+		DateTime date = DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		return date;
 	}
 
 	public static void SetFirstTimePlayed ()
 	{
-		PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString());
+		PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString(CultureInfo.InvariantCulture));
 	}
 
 	// Last time played date
 	public static DateTime GetLastTimePlayed ()
 	{
 		// With no saved value, this returns one year before today.
-		DateTime date = DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString()));
+		DateTime date = DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		return date;
 	}
 
 	public static void SetLastTimePlayed ()
 	{
-		PlayerPrefs.SetString("LASTTIMEPLAYED", DateTime.Now.ToString());
+		PlayerPrefs.SetString("LASTTIMEPLAYED", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 	}
 	
 	// Number times played today
