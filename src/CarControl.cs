@@ -286,14 +286,14 @@ public class CarControl : MonoBehaviour {
 			speed = new Vector3(speed.x, 0, speed.z + accelerationStep);
 
 		if (speed.z <= maxSpeed - 1)
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(-rotationAngleX, rigidbodyObj.rotation.y, rigidbodyObj.rotation.z), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(-rotationAngleX, rigidbodyObj.rotation.eulerAngles.y, rigidbodyObj.rotation.eulerAngles.z), Time.deltaTime * rotationSpeed);
 	}
 	
 	protected void Brake()
 	{
 		if (speed.z > minSpeed) {
 			speed = new Vector3(speed.x, 0, speed.z - brakeStep);	
-			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rotationAngleX, rigidbodyObj.rotation.y, rigidbodyObj.rotation.z), Time.deltaTime * rotationSpeed);
+			rigidbodyObj.rotation = Quaternion.Slerp(rigidbodyObj.rotation, Quaternion.Euler(rotationAngleX, rigidbodyObj.rotation.eulerAngles.y, rigidbodyObj.rotation.eulerAngles.z), Time.deltaTime * rotationSpeed);
 		}
 	}
 
