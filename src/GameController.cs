@@ -232,7 +232,7 @@ public class GameController : MonoBehaviour {
 			sec = trafficCarsDelay / playerControl.speed.z;
 			float distanceZToUse = distanceZBetweenCars;
 
-			if (playerControl.speed.z >= 140f)
+			if (playerControl.speed.z >= 140f && playerControl.speed.z < 190f)
 				sec = (trafficCarsDelay * 0.5f) / playerControl.speed.z;
 			else if (playerControl.speed.z >= 190f)
 			{

@@ -45,7 +45,8 @@ public class MoreCashDialog : MonoBehaviour {
 
 				textCurrentCash.text = currentCash.ToString("n0");
 
-				UpdateCashDel();
+				if (UpdateCashDel != null)
+					UpdateCashDel();
 
 				MusicSoundManager.instance.Play();
 				if(PlayerSoundManager.instance != null)
