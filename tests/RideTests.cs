@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using IxdaRen.SwiftShadows;
 using UnityEngine;
@@ -109,7 +111,12 @@ public class RideTests : GameTest
 		pad.transform.parent.gameObject.SetActive(true);
 		pad.transform.parent.position = Bike.transform.position + new Vector3(0f, 0f, 10f);
 		float speed = Bike.speed.z;
+		TextWriter console = Console.Out;
+		StringWriter heard = new StringWriter();
+		Console.SetOut(heard);
 		Do("frames 30");
+		Console.SetOut(console);
+		Assert.Contains("sound Turbo", heard.ToString());
 		float boosted = Bike.speed.z;
 		Assert.True(boosted > speed + 5f);
 		Do("frames 60");
@@ -249,8 +256,10 @@ public class RideTests : GameTest
 		Do("click UIManager.ButtonResumeClick");
 		Assert.False(Find("PausePanel").activeSelf);
 		Assert.Equal("3", Text("TextResumeCooldown"));
+		Assert.False(Find("ButtonPause").GetComponent<Button>().enabled);
 		Do("frames 100");
 		Assert.Equal(GameController.GameState.Playing, GameController.instance.gameState);
+		Assert.True(Find("ButtonPause").GetComponent<Button>().enabled);
 		Assert.True(Bike.transform.position.z > z);
 
 		Do("click UIManager.ButtonRestartClick");
@@ -330,9 +339,14 @@ public class RideTests : GameTest
 		Do("load Title");
 		Assert.Equal(5, NumPlaysData.instance.numPlays);
 
+		// The phone's region changes after the first day was saved
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH");
 		NumPlaysData.instance.ResetNumDays();
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		StartApp();
 		Do("load Title");
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal(1, NumPlaysData.instance.numDays);
 	}
 
