@@ -29,8 +29,11 @@ public class MoreGamesGame : MonoBehaviour {
 
 		WWW www = new WWW(url);
 		yield return www;		
-		Texture2D textureContainer = new Texture2D(110,110, TextureFormat.DXT5, false);
-		www.LoadImageIntoTexture(textureContainer);
-		rawImage.texture = textureContainer;
+		if (string.IsNullOrEmpty (www.error)) {
+			Texture2D textureContainer = new Texture2D(110,110, TextureFormat.DXT5, false);
+			www.LoadImageIntoTexture(textureContainer);
+			rawImage.texture = textureContainer;
+		}
+		www.Dispose();
 	}
 }
